@@ -101,6 +101,7 @@ namespace Privetix.ClassActivity
             texto = FindViewById<TextView>(Resource.Id.txtTexto);
 
             acesso = FindViewById<Button>(Resource.Id.btnAcessar);
+            sobre = FindViewById<Button>(Resource.Id.btnSobre);
 
             progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
 
@@ -121,6 +122,11 @@ namespace Privetix.ClassActivity
             acesso.Click += (e, t) =>
             {
                 Acessar();
+            };
+
+            sobre.Click += (e, t) =>
+            {
+                Sobre();
             };
 
             string[] pages = new string[]{ "Inicio1Fragment", "Inicio2Fragment", "Inicio3Fragment" };

@@ -1,0 +1,20 @@
+using System;
+
+namespace ClassLibraryAndroid
+{
+    public static class ConstantesGlobal
+    {
+        public const string URL_APP_HOST = "http://app.portal.example/";
+        // On the phone, an AndroidEnvironment setting.
+        public static string URL_SERVICO_HOST => Environment.GetEnvironmentVariable("URL_SERVICO_HOST") ?? "http://servico.portal.example/";
+        public const string LOGIN = "/Account/Login";
+        public const string SOBRE = "/Home/Sobre";
+        public const string APPIDCONDOPRO = "condopro";
+        public const string ICONDOMINIO = "br.com.icondominio";
+        public const string SEM_NIU = "SEM_NIU";
+        public const string SEM_CONEXAO = "SEM_CONEXAO";
+        public const string CATCH = "CATCH: ";
+        public const string ERROR = "Erro";
+        public const string ERROR_HTTP = "Falha ao acessar o serviço.";
+    }
+}
