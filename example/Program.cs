@@ -1,6 +1,5 @@
-// Starts Privetix on the Android stand-in, with the sign-in stand-in as its service; an argument logs
-// this phone in as that NIU first. Commands, one a line: tocar ID | link URL | voltar | push chave=valor ...
-// | notificacao | rede on|off | esperar SEGUNDOS | sair
+// Starts Privetix on the Android stand-in with the sign-in stand-in; an argument logs this phone in as that NIU.
+// One command a line: tocar ID | link URL | voltar | push chave=valor ... | notificacao | rede on|off | esperar S | sair
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -14,25 +13,23 @@ Aparelho.Ligar(typeof(Privetix.Resource).Assembly);
 if (args.Length > 0)
     servico.Logar(FirebaseInstanceId.Instance.Token, args[0]);
 Aparelho.Iniciar();
-
-for (string linha = ""; linha != "sair"; Console.WriteLine("== " + Aparelho.Tela()))
+for (string[] comando = { "" }; comando[0] != "sair"; Console.WriteLine("== " + Aparelho.Tela()))
 {
-    Task<string> leitura = Task.Run(Console.ReadLine);
-    while (!leitura.IsCompleted)
+    Task<string> linha = Task.Run(Console.ReadLine);
+    while (!linha.IsCompleted)
         Aparelho.Looper.Rodar(0.1);
-    linha = leitura.Result ?? "sair";
-    string valor = linha.Split(' ', 2).Last();
+    comando = (linha.Result ?? "sair").Split(' ');
     try
     {
-        switch (linha.Split(' ')[0])
+        switch (comando[0])
         {
-            case "tocar": Aparelho.Tocar(valor); break;
-            case "link": Aparelho.Link(valor); break;
+            case "tocar": Aparelho.Tocar(comando[1]); break;
+            case "link": Aparelho.Link(comando[1]); break;
             case "voltar": Aparelho.Voltar(); break;
-            case "push": Aparelho.Push(valor.Split(' ').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1])); break;
+            case "push": Aparelho.Push(comando.Skip(1).Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1])); break;
             case "notificacao": Aparelho.TocarNotificacao(); break;
-            case "rede": Aparelho.Online = valor == "on"; break;
-            case "esperar": Aparelho.Looper.Rodar(double.Parse(valor)); break;
+            case "rede": Aparelho.Online = comando[1] == "on"; break;
+            case "esperar": Aparelho.Looper.Rodar(double.Parse(comando[1])); break;
         }
         Aparelho.Looper.Rodar(0.5);
     }

@@ -1,6 +1,6 @@
-// Stand-in for Android (Mono.Android, the support libraries v4/v7, Firebase, Google Play Services):
-// only the members Privetix calls, run by Aparelho, the phone: a main looper pumped in real time,
-// the back stack of screens, layouts inflated from Resources/, the device state a test sets.
+// Stand-in for Android (Mono.Android, support libraries v4/v7, Firebase, Play Services): only the members
+// Privetix calls, run by Aparelho, the phone: a main looper pumped in real time, the back stack of screens,
+// layouts inflated from Resources/, and the device state a test sets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,113 +31,114 @@ namespace Android
 {
 public class Looper : SynchronizationContext
 {
-    readonly List<(long quando, Action acao)> fila = new();
-    public override void Post(SendOrPostCallback d, object state) => Postar(() => d(state), 0);
-    public void Postar(Action acao, long atraso) { lock (fila) fila.Add((Environment.TickCount64 + atraso, acao)); }
+	readonly List<(long quando, Action acao)> fila = new();
+	public override void Post(SendOrPostCallback d, object state) => Postar(() => d(state), 0);
+	public void Postar(Action acao, long atraso) { lock (fila) fila.Add((Environment.TickCount64 + atraso, acao)); }
 
-    // Whoever pumps the looper is the main thread.
-    public void Rodar(double segundos)
-    {
-        SetSynchronizationContext(this);
-        for (long fim = Environment.TickCount64 + (long)(segundos * 1000); Environment.TickCount64 < fim;)
-        {
-            (long quando, Action acao) proxima;
-            lock (fila)
-                fila.Remove(proxima = fila.OrderBy(x => x.quando).FirstOrDefault(x => x.quando <= Environment.TickCount64));
-            if (proxima.acao == null)
-                Thread.Sleep(5);
-            else
-                proxima.acao();
-        }
-    }
+	public void Rodar(double segundos)
+	{
+		SetSynchronizationContext(this);
+		for (long fim = Environment.TickCount64 + (long)(segundos * 1000); Environment.TickCount64 < fim;)
+		{
+			(long quando, Action acao) proxima;
+			lock (fila)
+				fila.Remove(proxima = fila.OrderBy(x => x.quando).FirstOrDefault(x => x.quando <= Environment.TickCount64));
+			if (proxima.acao == null)
+				Thread.Sleep(5);
+			else
+				proxima.acao();
+		}
+	}
 }
 
 public static class Aparelho
 {
-    public static Looper Looper;
-    public static Assembly App;
-    public static List<Activity> Telas;
-    public static List<Notification> Notificacoes;
-    public static List<string> Mostrado;
-    public static HashSet<string> Permissoes, Apps;
-    public static string Token;
-    public static bool Online, Conceder;
-    public static int PlayServices;
-    public static Activity Topo => Telas.LastOrDefault();
+	public static Looper Looper;
+	public static Assembly App;
+	public static List<Activity> Telas;
+	public static List<string> Mostrado;
+	public static HashSet<string> Permissoes, Apps;
+	public static Intent Notificacao;
+	public static string Token;
+	public static bool Online, Conceder;
+	public static int PlayServices;
+	public static Activity Topo => Telas.LastOrDefault();
 
-    public static void Ligar(Assembly app)
-    {
-        App = app;
-        SynchronizationContext.SetSynchronizationContext(Looper = new());
-        (Telas, Notificacoes, Mostrado, Permissoes, Apps) = (new(), new(), new(), new(), new());
-        (Token, Online, Conceder, PlayServices) = (null, true, true, 0);
-    }
+	public static void Ligar(Assembly app)
+	{
+		SynchronizationContext.SetSynchronizationContext(Looper = new());
+		(App, Telas, Mostrado, Permissoes, Apps, Token, Online, Conceder, PlayServices) = (app, new(), new(), new(), new(), null, true, true, 0);
+	}
 
-    public static void Mostrar(string texto)
-    {
-        Mostrado.Add(texto);
-        Console.WriteLine(texto);
-    }
+	public static void Mostrar(string texto)
+	{
+		Mostrado.Add(texto);
+		Console.WriteLine(texto);
+	}
 
-    public static void Iniciar() => Application.Context.StartActivity(
-        new Intent(Application.Context, App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)));
+	internal static void Abrir(Intent intent)
+	{
+		if (intent.Component == null)
+			Mostrar("[intent] " + intent);
+		else
+		{
+			if (Topo?.GetType().GetCustomAttribute<ActivityAttribute>().NoHistory == true)
+				Topo.Finish();
+			var tela = (Activity)Activator.CreateInstance(intent.Component);
+			Telas.Add(tela);
+			tela.Intent = intent;
+			tela.OnCreate(null);
+			if (!tela.IsFinishing)
+				tela.OnResume();
+		}
+	}
 
-    internal static void Abrir(Intent intent)
-    {
-        if (intent.Component == null)
-        {
-            Mostrar("[intent] " + intent);
-            return;
-        }
-        if (Topo?.GetType().GetCustomAttribute<ActivityAttribute>().NoHistory == true)
-            Topo.Finish();
-        var tela = (Activity)Activator.CreateInstance(intent.Component);
-        tela.Intent = intent;
-        Telas.Add(tela);
-        tela.OnCreate(null);
-        if (!tela.IsFinishing)
-            tela.OnResume();
-    }
+	public static void Iniciar() => Abrir(App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
 
-    public static void Tocar(string id) => Topo.FindViewById<View>(Valor("Id", id)).PerformClick();
-    public static void Link(string url) => Topo.Vistas.OfType<WebView>().First().Tocar(url);
-    public static void Falhar(string url) => Topo.Vistas.OfType<WebView>().First().Falhar(url);
-    public static void Voltar() => Topo.OnKeyDown(Keycode.Back, new KeyEvent());
-    public static void TocarNotificacao() => Application.Context.StartActivity(Notificacoes.Last().Intent);
-    public static void Push(Dictionary<string, string> dados) => ((FirebaseMessagingService)Activator.CreateInstance(
-        App.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService))))).OnMessageReceived(new RemoteMessage(dados));
-    public static string Tela() => Topo?.GetType().Name + ": " + string.Join(" | ", Topo?.Vistas.Where(v => v.Visibility == 0)
-        .Select(v => (v as TextView)?.Text ?? (v as WebView)?.Url).Where(t => t != null) ?? new string[0]);
+	// As "am start": a screen by its class, with the extra "URL" where given.
+	public static void Abrir(Type tela, string url = null)
+	{
+		var intent = new Intent(Application.Context, tela);
+		intent.PutExtra("URL", url);
+		Application.Context.StartActivity(intent);
+	}
 
-    static FieldInfo[] Campos(string tipo) => App.GetTypes().First(t => t.Name == tipo && t.DeclaringType?.Name == "Resource").GetFields();
-    internal static int Valor(string tipo, string nome) =>
-        (int)(Campos(tipo).FirstOrDefault(c => c.Name == nome) ?? throw new Resources.NotFoundException(tipo + "/" + nome)).GetValue(null);
-    internal static string Nome(string tipo, int id) =>
-        Campos(tipo).FirstOrDefault(c => (int)c.GetValue(null) == id)?.Name ?? throw new Resources.NotFoundException("#0x" + id.ToString("x"));
-    static XElement Arquivo(string nome) => XElement.Load(Path.Combine(AppContext.BaseDirectory, "Resources", nome + ".xml"));
-    internal static string Texto(string nome) => Arquivo("values/strings").Elements().First(e => (string)e.Attribute("name") == nome).Value;
+	public static void Tocar(string id) => Topo.FindViewById<View>(Valor("Id", id)).PerformClick();
+	public static void Link(string url) => Topo.Vistas.OfType<WebView>().First().Tocar(url);
+	public static void Falhar(string url) => Topo.Vistas.OfType<WebView>().First().Falhar(url);
+	public static void Voltar() => Topo.OnKeyDown(Keycode.Back, null);
+	public static void TocarNotificacao() => Application.Context.StartActivity(Notificacao);
+	public static void Push(Dictionary<string, string> dados) => ((FirebaseMessagingService)Activator.CreateInstance(
+		App.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService))))).OnMessageReceived(new RemoteMessage(dados));
+	public static string Tela() => Topo?.GetType().Name + ": " + string.Join(" | ", Topo?.Vistas.Where(v => v.Visibility == 0)
+		.Select(v => (v as TextView)?.Text ?? (v as WebView)?.Url ?? (v is ProgressBar ? "..." : null)).Where(t => t != null) ?? new string[0]);
 
-    // Views by element name; android:id and android:text="@string/..." looked up in the app's Resource.
-    internal static List<View> Inflar(int layout, Context contexto)
-    {
-        XNamespace android = "http://schemas.android.com/apk/res/android";
-        return Arquivo("layout/" + Nome("Layout", layout)).DescendantsAndSelf().Select(e =>
-        {
-            var vista = (View)Activator.CreateInstance(typeof(View).Assembly.GetTypes().FirstOrDefault(t => t.Name == e.Name.LocalName.Split('.').Last())
-                ?? throw new InvalidOperationException("Error inflating class " + e.Name));
-            vista.Context = contexto;
-            if (e.Attribute(android + "id") is XAttribute id)
-                vista.Id = Valor("Id", id.Value.Substring(5));
-            if (e.Attribute(android + "text") is XAttribute texto)
-                ((TextView)vista).Text = Texto(texto.Value.Substring(8));
-            return vista;
-        }).ToList();
-    }
+	static FieldInfo[] Campos(string tipo) => App.GetTypes().First(t => t.Name == tipo && t.DeclaringType?.Name == "Resource").GetFields();
+	internal static int Valor(string tipo, string nome) => (int)Campos(tipo).First(c => c.Name == nome).GetValue(null);
+	internal static string Nome(string tipo, int id) => Campos(tipo).First(c => (int)c.GetValue(null) == id).Name;
+	static XElement Arquivo(string nome) => XElement.Load(Path.Combine(AppContext.BaseDirectory, "Resources", nome + ".xml"));
+	internal static string Texto(string nome) => Arquivo("values/strings").Elements().First(e => (string)e.Attribute("name") == nome).Value;
+
+	// A view for each element; a missing layout, view class, id or string fails as on a phone.
+	internal static List<View> Inflar(int layout, Context contexto)
+	{
+		XNamespace android = "http://schemas.android.com/apk/res/android";
+		return Arquivo("layout/" + Nome("Layout", layout)).DescendantsAndSelf().Select(e =>
+		{
+			var vista = (View)Activator.CreateInstance(typeof(View).Assembly.GetTypes().First(t => t.Name == e.Name.LocalName.Split('.').Last()));
+			vista.Context = contexto;
+			if (e.Attribute(android + "id") is XAttribute id)
+				vista.Id = Valor("Id", id.Value.Substring(5));
+			if (e.Attribute(android + "text") is XAttribute texto)
+				((TextView)vista).Text = Texto(texto.Value.Substring(8));
+			return vista;
+		}).ToList();
+	}
 }
 
 public static class Manifest
 {
-    public static class Permission { public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE"; }
+	public static class Permission { public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE"; }
 }
 }
 
@@ -158,15 +159,15 @@ namespace Android.OS
 {
 public class Bundle
 {
-    readonly Dictionary<string, string> valores = new();
-    public void PutString(string key, string value) => valores[key] = value;
-    public string GetString(string key) => valores[key];
-    public ICollection<string> KeySet() => valores.Keys;
+	readonly Dictionary<string, string> valores = new();
+	public void PutString(string key, string value) => valores[key] = value;
+	public string GetString(string key) => valores[key];
+	public ICollection<string> KeySet() => valores.Keys;
 }
 public class Handler
 {
-    readonly Looper looper = Aparelho.Looper;
-    public void PostDelayed(Action action, long delay) => looper.Postar(action, delay);
+	readonly Looper looper = Aparelho.Looper;
+	public void PostDelayed(Action action, long delay) => looper.Postar(action, delay);
 }
 public static class Build { public static class VERSION { public const string Sdk = "28"; } }
 public static class Environment { public const string DirectoryDownloads = "Download"; }
@@ -176,11 +177,10 @@ namespace Android.Net
 {
 public class Uri(string texto)
 {
-    public static Uri Parse(string texto) => new(texto);
-    public string LastPathSegment => new System.Uri(texto).Segments.Last();
-    public string GetQueryParameter(string key) =>
-        texto.Split('?', '&').Skip(1).Select(p => p.Split('=', 2)).Where(p => p[0] == key).Select(p => System.Uri.UnescapeDataString(p.Last())).FirstOrDefault();
-    public override string ToString() => texto;
+	public static Uri Parse(string texto) => new(texto);
+	public string LastPathSegment => new System.Uri(texto).Segments.Last();
+	public string GetQueryParameter(string key) => texto.Split('?', '&').Select(p => p.Split('=')).Where(p => p[0] == key).Select(p => System.Uri.UnescapeDataString(p[1])).FirstOrDefault();
+	public override string ToString() => texto;
 }
 public class NetworkInfo { public bool IsConnected => true; }
 public class ConnectivityManager { public NetworkInfo ActiveNetworkInfo => Aparelho.Online ? new() : null; }
@@ -197,8 +197,8 @@ namespace Android.Content.Res
 {
 public class Resources
 {
-    public DisplayMetrics DisplayMetrics { get; } = new();
-    public class NotFoundException(string message) : Exception(message) { }
+	public DisplayMetrics DisplayMetrics { get; } = new();
+	public class NotFoundException : Exception { }
 }
 }
 
@@ -206,32 +206,32 @@ namespace Android.Content
 {
 public class Context
 {
-    public const string ConnectivityService = "connectivity", DownloadService = "download", ClipboardService = "clipboard";
-    public Resources Resources { get; } = new();
-    public PackageManager PackageManager { get; } = new();
-    public void StartActivity(Intent intent) => Aparelho.Looper.Postar(() => Aparelho.Abrir(intent), 0);
-    public string GetString(int id) => Aparelho.Texto(Aparelho.Nome("String", id));
-    public Drawable GetDrawable(int id) => new();
-    public object GetSystemService(string name) =>
-        name == ConnectivityService ? new ConnectivityManager() : name == DownloadService ? new DownloadManager() : new ClipboardManager();
+	public const string ConnectivityService = "connectivity", DownloadService = "download", ClipboardService = "clipboard";
+	public Resources Resources { get; } = new();
+	public PackageManager PackageManager { get; } = new();
+	public void StartActivity(Intent intent) => Aparelho.Looper.Postar(() => Aparelho.Abrir(intent), 0);
+	public string GetString(int id) => Aparelho.Texto(Aparelho.Nome("String", id));
+	public Drawable GetDrawable(int id) => new();
+	public object GetSystemService(string name) =>
+		name == ConnectivityService ? new ConnectivityManager() : name == DownloadService ? new DownloadManager() : new ClipboardManager();
 }
 public class Intent
 {
-    public const string ActionDial = "android.intent.action.DIAL", ActionView = "android.intent.action.VIEW";
-    readonly Dictionary<string, object> extras = new();
-    readonly string acao;
-    public Intent(string action, Uri data = null) { acao = action + " " + data; }
-    public Intent(Context context, Type type) { Component = type; }
-    public Type Component { get; }
-    public void PutExtra(string name, object value) => extras[name] = value;
-    public string GetStringExtra(string name) => extras.GetValueOrDefault(name) as string;
-    public Bundle GetBundleExtra(string name) => extras.GetValueOrDefault(name) as Bundle;
-    public override string ToString() => acao;
+	public const string ActionDial = "android.intent.action.DIAL", ActionView = "android.intent.action.VIEW";
+	readonly Dictionary<string, object> extras = new();
+	readonly string acao;
+	public Intent(string action, Uri data = null) { acao = action + " " + data; }
+	public Intent(Context context, Type type) { Component = type; }
+	public Type Component { get; }
+	public void PutExtra(string name, object value) => extras[name] = value;
+	public string GetStringExtra(string name) => extras.GetValueOrDefault(name) as string;
+	public Bundle GetBundleExtra(string name) => extras.GetValueOrDefault(name) as Bundle;
+	public override string ToString() => acao;
 }
 public class ClipData
 {
-    internal string Texto;
-    public static ClipData NewPlainText(string label, string text) => new() { Texto = text };
+	internal string Texto;
+	public static ClipData NewPlainText(string label, string text) => new() { Texto = text };
 }
 public class ClipboardManager { public ClipData PrimaryClip { set => Aparelho.Mostrar("[copiado] " + value.Texto); } }
 public class DialogClickEventArgs : EventArgs { }
@@ -241,9 +241,9 @@ namespace Android.App
 {
 public class ActivityAttribute : Attribute
 {
-    public string Icon, Theme;
-    public bool MainLauncher, NoHistory;
-    public ScreenOrientation ScreenOrientation;
+	public string Icon, Theme;
+	public bool MainLauncher, NoHistory;
+	public ScreenOrientation ScreenOrientation;
 }
 public class ServiceAttribute : Attribute { }
 public class IntentFilterAttribute(string[] actions) : Attribute { }
@@ -251,90 +251,81 @@ public static class Application { public static Context Context { get; } = new()
 public class Service : Context { }
 public class Activity : Context
 {
-    internal List<View> Vistas = new();
-    public Intent Intent { get; internal set; }
-    public bool IsFinishing { get; private set; }
-    public Window Window { get; } = new();
-    protected internal virtual void OnCreate(Bundle savedInstanceState) { }
-    protected internal virtual void OnResume() { }
-    public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-    public void SetContentView(int layout) => Vistas = Aparelho.Inflar(layout, this);
-    public T FindViewById<T>(int id) where T : View => (T)Vistas.FirstOrDefault(v => v.Id == id);
-    public void RunOnUiThread(Action action) => Aparelho.Looper.Postar(action, 0);
-    public void Finish() { IsFinishing = true; Aparelho.Telas.Remove(this); }
-    // Back, unless the screen handles it, closes the screen.
-    public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { Finish(); return true; }
+	internal List<View> Vistas = new();
+	public Intent Intent { get; internal set; }
+	public bool IsFinishing { get; private set; }
+	public Window Window { get; } = new();
+	protected internal virtual void OnCreate(Bundle state) { }
+	protected internal virtual void OnResume() { }
+	public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] results) { }
+	public void SetContentView(int layout) => Vistas = Aparelho.Inflar(layout, this);
+	public T FindViewById<T>(int id) where T : View => (T)Vistas.FirstOrDefault(v => v.Id == id);
+	public void RunOnUiThread(Action action) => Aparelho.Looper.Postar(action, 0);
+	public void Finish() { IsFinishing = true; Aparelho.Telas.Remove(this); }
+	public virtual bool OnKeyDown(Keycode key, KeyEvent e) { Finish(); return true; }
 }
 public class Dialog
 {
-    internal string Texto;
-    bool aberto;
-
-    public void Show()
-    {
-        if (!aberto)
-            Aparelho.Mostrar("[diálogo] " + Texto);
-        aberto = true;
-    }
-
-    public void Dismiss()
-    {
-        if (aberto)
-            Aparelho.Mostrar("[fechado] " + Texto);
-        aberto = false;
-    }
+	internal string Texto;
+	bool aberto;
+	public void Show() { if (!aberto) Aparelho.Mostrar("[diálogo] " + Texto); aberto = true; }
+	public void Dismiss() { if (aberto) Aparelho.Mostrar("[fechado] " + Texto); aberto = false; }
 }
 public class ProgressDialog : Dialog
 {
-    public ProgressDialog(Context context) { Texto = "carregando"; }
-    public void SetIndeterminateDrawable(Drawable drawable) { }
+	public ProgressDialog(Context context) { Texto = "carregando"; }
+	public void SetIndeterminateDrawable(Drawable drawable) { }
 }
 public class AlertDialog : Dialog
 {
-    public class Builder(Context context)
-    {
-        readonly AlertDialog dialogo = new();
-        public Builder SetTitle(string title) => Com(title + ": ");
-        public Builder SetMessage(string message) => Com(message);
-        public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Com(" [" + text + "]");
-        public void Show() => dialogo.Show();
-        Builder Com(string texto) { dialogo.Texto += texto; return this; }
-    }
+	public class Builder(Context context)
+	{
+		readonly AlertDialog dialogo = new();
+		public Builder SetTitle(string title) => Com(title + ": ");
+		public Builder SetMessage(string message) => Com(message);
+		public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Com(" [" + text + "]");
+		public void Show() => dialogo.Show();
+		Builder Com(string texto) { dialogo.Texto += texto; return this; }
+	}
 }
 public class DownloadManager
 {
-    public class Request(Uri uri)
-    {
-        internal string Texto = uri + " -> ";
-        public void SetDestinationInExternalPublicDir(string directory, string file) => Texto += directory + "/" + file;
-    }
-    public void Enqueue(Request request) => Aparelho.Mostrar("[download] " + request.Texto);
+	public class Request(Uri uri)
+	{
+		internal string Texto = uri + " -> ";
+		public void SetDestinationInExternalPublicDir(string directory, string file) => Texto += directory + "/" + file;
+	}
+	public void Enqueue(Request request) => Aparelho.Mostrar("[download] " + request.Texto);
 }
 public enum PendingIntentFlags { OneShot = 1073741824 }
 public class PendingIntent
 {
-    internal Intent Intent;
-    public static PendingIntent GetActivity(Context context, int code, Intent intent, PendingIntentFlags flags) => new() { Intent = intent };
+	internal Intent Intent;
+	public static PendingIntent GetActivity(Context context, int code, Intent intent, PendingIntentFlags flags) => new() { Intent = intent };
 }
 public class Notification
 {
-    internal Intent Intent;
-    internal string Texto;
-    public class Builder(Context context)
-    {
-        readonly Notification notificacao = new();
-        public Builder SetSmallIcon(int icon) => this;
-        public Builder SetContentTitle(string title) => Com(() => notificacao.Texto = title + notificacao.Texto);
-        public Builder SetContentText(string text) => Com(() => notificacao.Texto += ": " + text);
-        public Builder SetContentIntent(PendingIntent intent) => Com(() => notificacao.Intent = intent.Intent);
-        public Notification Build() => notificacao;
-        Builder Com(Action acao) { acao(); return this; }
-    }
+	public class Builder(Context context)
+	{
+		string titulo, texto;
+		Intent intent;
+		public Builder SetSmallIcon(int icon) => this;
+		public Builder SetContentTitle(string title) { titulo = title; return this; }
+		public Builder SetContentText(string text) { texto = text; return this; }
+		public Builder SetContentIntent(PendingIntent pending) { intent = pending.Intent; return this; }
+		public Notification Build() => new() { Texto = titulo + ": " + texto, Intent = intent };
+	}
+	internal string Texto;
+	internal Intent Intent;
 }
 public class NotificationManager
 {
-    public static NotificationManager FromContext(Context context) => new();
-    public void Notify(int id, Notification notification) { Aparelho.Notificacoes.Add(notification); Aparelho.Mostrar("[notificação] " + notification.Texto); }
+	public static NotificationManager FromContext(Context context) => new();
+	public void Notify(int id, Notification notification)
+	{
+		Aparelho.Notificacao = notification.Intent;
+		Aparelho.Mostrar("[notificação] " + notification.Texto);
+	}
 }
 }
 
@@ -347,12 +338,12 @@ public class KeyEvent { }
 public class Window { public void AddFlags(WindowManagerFlags flags) { } }
 public class View
 {
-    public Context Context { get; internal set; }
-    public int Id { get; set; }
-    public ViewStates Visibility { get; set; }
-    public event EventHandler Click, LayoutChange;
-    public void PerformClick() => Click(this, EventArgs.Empty);
-    internal void Desenhar() => LayoutChange?.Invoke(this, EventArgs.Empty);
+	public Context Context { get; internal set; }
+	public int Id { get; set; }
+	public ViewStates Visibility { get; set; }
+	public event EventHandler Click, LayoutChange;
+	public void PerformClick() => Click(this, EventArgs.Empty);
+	internal void Desenhar() => LayoutChange?.Invoke(this, EventArgs.Empty);
 }
 public class ViewGroup : View { }
 public class LayoutInflater { public View Inflate(int layout, ViewGroup root, bool attach) => Aparelho.Inflar(layout, root.Context)[0]; }
@@ -368,9 +359,9 @@ public class Button : TextView { }
 public enum ToastLength { Short }
 public class Toast
 {
-    string texto;
-    public static Toast MakeText(Context context, string text, ToastLength duration) => new() { texto = text };
-    public void Show() => Aparelho.Mostrar("[toast] " + texto);
+	string texto;
+	public static Toast MakeText(Context context, string text, ToastLength duration) => new() { texto = text };
+	public void Show() => Aparelho.Mostrar("[toast] " + texto);
 }
 }
 
@@ -378,80 +369,77 @@ namespace Android.Webkit
 {
 public enum ClientError { HostLookup = -2 }
 public class WebSettings { public bool JavaScriptEnabled { get; set; } }
-public class WebViewClient : Java.Lang.Object
+public class WebViewClient
 {
-    public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-    public virtual void OnPageStarted(WebView view, string url, Graphics.Bitmap favicon) { }
-    public virtual void OnPageFinished(WebView view, string url) { }
-    public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl) { }
+	public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+	public virtual void OnPageStarted(WebView view, string url, Graphics.Bitmap favicon) { }
+	public virtual void OnPageFinished(WebView view, string url) { }
+	public virtual void OnReceivedError(WebView view, ClientError error, string description, string url) { }
 }
 public class WebView : View
 {
-    readonly List<string> historico = new();
-    WebViewClient cliente;
-    bool parado;
-    int carga;
-    public WebSettings Settings { get; } = new();
-    public string Url => historico.LastOrDefault();
-    public void SetWebViewClient(WebViewClient client) => cliente = client;
-    public void StopLoading() => parado = true;
-    public bool CanGoBack() => historico.Count > 1;
-    public void LoadUrl(string url) => Carregar(url, true);
-    internal void Falhar(string url) => cliente.OnReceivedError(this, ClientError.HostLookup, "net::ERR_NAME_NOT_RESOLVED", url);
+	readonly List<string> historico = new();
+	WebViewClient cliente;
+	bool parado;
+	int carga;
+	public WebSettings Settings { get; } = new();
+	public string Url => historico.LastOrDefault();
+	public void SetWebViewClient(WebViewClient client) => cliente = client;
+	public void StopLoading() => parado = true;
+	public bool CanGoBack() => historico.Count > 1;
+	public void LoadUrl(string url) => Carregar(url, true);
+	internal void Falhar(string url) => cliente.OnReceivedError(this, ClientError.HostLookup, "net::ERR_FAILED", url);
 
-    public void GoBack()
-    {
-        historico.RemoveAt(historico.Count - 1);
-        Carregar(Url, false);
-    }
+	public void GoBack()
+	{
+		historico.RemoveAt(historico.Count - 1);
+		Carregar(Url, false);
+	}
 
-    internal void Tocar(string url)
-    {
-        if (!cliente.ShouldOverrideUrlLoading(this, url))
-            LoadUrl(url);
-    }
+	internal void Tocar(string url)
+	{
+		if (!cliente.ShouldOverrideUrlLoading(this, url))
+			LoadUrl(url);
+	}
 
-    // A page loads on the looper; a newer load, StopLoading or a closed screen ends it.
-    void Carregar(string url, bool nova)
-    {
-        int esta = ++carga;
-        Aparelho.Looper.Postar(() =>
-        {
-            if (esta != carga || ((Activity)Context).IsFinishing)
-                return;
-            parado = false;
-            cliente.OnPageStarted(this, url, null);
-            if (parado || esta != carga)
-                return;
-            if (nova)
-                historico.Add(url);
-            cliente.OnPageFinished(this, url);
-        }, 0);
-    }
+	// A page loads on the looper; a newer load, StopLoading or a closed screen ends it.
+	void Carregar(string url, bool nova)
+	{
+		int esta = ++carga;
+		Aparelho.Looper.Postar(() =>
+		{
+			if (esta != carga || ((Activity)Context).IsFinishing)
+				return;
+			parado = false;
+			cliente.OnPageStarted(this, url, null);
+			if (parado || esta != carga)
+				return;
+			if (nova)
+				historico.Add(url);
+			cliente.OnPageFinished(this, url);
+		}, 0);
+	}
 }
 }
 
 namespace Android.Support.V4.App
 {
 public class FragmentManager { }
-public class Fragment : Java.Lang.Object
-{
-    public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-}
+public class Fragment { public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle state) => null; }
 public abstract class FragmentStatePagerAdapter(FragmentManager manager) : PagerAdapter
 {
-    public abstract Fragment GetItem(int position);
-    public override void InstantiateItem(ViewGroup container, int position) => GetItem(position).OnCreateView(new(), container, null);
+	public abstract Fragment GetItem(int position);
+	public override void InstantiateItem(ViewGroup container, int position) => GetItem(position).OnCreateView(new(), container, null);
 }
 public static class ActivityCompat
 {
-    // The user answers the prompt as Aparelho.Conceder says.
-    public static void RequestPermissions(Activity activity, string[] permissions, int code) => activity.RunOnUiThread(() =>
-    {
-        if (Aparelho.Conceder)
-            Aparelho.Permissoes.UnionWith(permissions);
-        activity.OnRequestPermissionsResult(code, permissions, permissions.Select(p => ContextCompat.CheckSelfPermission(activity, p)).ToArray());
-    });
+	// The user answers as Aparelho.Conceder says.
+	public static void RequestPermissions(Activity activity, string[] permissions, int code) => activity.RunOnUiThread(() =>
+	{
+		if (Aparelho.Conceder)
+			Aparelho.Permissoes.UnionWith(permissions);
+		activity.OnRequestPermissionsResult(code, permissions, permissions.Select(p => ContextCompat.CheckSelfPermission(activity, p)).ToArray());
+	});
 }
 }
 
@@ -459,8 +447,8 @@ namespace Android.Support.V4.Content
 {
 public static class ContextCompat
 {
-    public static Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
-    public static Permission CheckSelfPermission(Context context, string permission) => Aparelho.Permissoes.Contains(permission) ? Permission.Granted : Permission.Denied;
+	public static Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
+	public static Permission CheckSelfPermission(Context context, string permission) => Aparelho.Permissoes.Contains(permission) ? Permission.Granted : Permission.Denied;
 }
 }
 
@@ -468,26 +456,26 @@ namespace Android.Support.V4.View
 {
 public abstract class PagerAdapter
 {
-    public abstract int Count { get; }
-    public abstract void InstantiateItem(ViewGroup container, int position);
+	public abstract int Count { get; }
+	public abstract void InstantiateItem(ViewGroup container, int position);
 }
 public class ViewPager : ViewGroup
 {
-    PagerAdapter adapter;
-    int item;
-    public int PageMargin { get; set; }
-    public int OffscreenPageLimit { get; set; }
-    public int CurrentItem { get => item; set => SetCurrentItem(value, false); }
-    public PagerAdapter Adapter { get => adapter; set { adapter = value; SetCurrentItem(item, false); } }
+	PagerAdapter adapter;
+	int item;
+	public int PageMargin { get; set; }
+	public int OffscreenPageLimit { get; set; }
+	public int CurrentItem { get => item; set => SetCurrentItem(value, false); }
+	public PagerAdapter Adapter { get => adapter; set { adapter = value; SetCurrentItem(item, false); } }
 
-    public void SetCurrentItem(int item, bool smoothScroll)
-    {
-        this.item = item;
-        if (adapter == null)
-            return;
-        adapter.InstantiateItem(this, this.item = Math.Min(item, adapter.Count - 1));
-        Aparelho.Looper.Postar(Desenhar, 0);
-    }
+	public void SetCurrentItem(int item, bool smoothScroll)
+	{
+		this.item = item;
+		if (adapter == null)
+			return;
+		adapter.InstantiateItem(this, this.item = Math.Min(item, adapter.Count - 1));
+		Aparelho.Looper.Postar(Desenhar, 0);
+	}
 }
 }
 
@@ -498,8 +486,8 @@ namespace Firebase.Iid
 {
 public class FirebaseInstanceId
 {
-    public static FirebaseInstanceId Instance { get; } = new();
-    public string Token => Aparelho.Token ??= Guid.NewGuid().ToString("N");
+	public static FirebaseInstanceId Instance { get; } = new();
+	public string Token => Aparelho.Token ??= Guid.NewGuid().ToString("N");
 }
 public class FirebaseInstanceIdService : Service { public virtual void OnTokenRefresh() { } }
 }
@@ -515,9 +503,9 @@ namespace Android.Gms.Common
 public static class ConnectionResult { public const int Success = 0, ServiceInvalid = 9; }
 public class GoogleApiAvailability
 {
-    public static GoogleApiAvailability Instance { get; } = new();
-    public int IsGooglePlayServicesAvailable(Context context) => Aparelho.PlayServices;
-    public bool IsUserResolvableError(int code) => code >= 1 && code <= 3;
-    public string GetErrorString(int code) => "Google Play services error " + code;
+	public static GoogleApiAvailability Instance { get; } = new();
+	public int IsGooglePlayServicesAvailable(Context context) => Aparelho.PlayServices;
+	public bool IsUserResolvableError(int code) => code >= 1 && code <= 3;
+	public string GetErrorString(int code) => "error " + code;
 }
 }

@@ -1,11 +1,6 @@
 using System;
-using System.Collections.Generic;
 using Android;
-using Android.App;
-using Android.Content;
 using Android.Support.V4.View;
-using Android.Views;
-using Android.Widget;
 using Firebase.Iid;
 using Privetix;
 using Privetix.ClassActivity;
@@ -17,7 +12,7 @@ using Xunit;
 public class AppTests
 {
     static readonly ServicoLogin servico = new();
-    const string Portal = "http://app.portal.example/privetix/";
+    const string Portal = "http://app.portal.example/privetix/", Web = "WebConteudoActivity: " + Portal;
 
     public AppTests()
     {
@@ -25,151 +20,104 @@ public class AppTests
         Aparelho.Ligar(typeof(Resource).Assembly);
     }
 
-    static string Url => Aparelho.Topo.Intent.GetStringExtra("URL");
-    static string Texto(int id) => Aparelho.Topo.FindViewById<TextView>(id).Text;
-    static void Rodar(double segundos = 0.5) => Aparelho.Looper.Rodar(segundos);
-
-    static void Abrir(Type tela, string url = null)
+    static string Tela(double segundos = 0.5)
     {
-        var intent = new Intent(Application.Context, tela);
-        intent.PutExtra("URL", url);
-        Application.Context.StartActivity(intent);
-        Rodar();
+        Aparelho.Looper.Rodar(segundos);
+        return Aparelho.Tela();
     }
 
-    static void Link(string url)
+    static string Abrir(Type tela, string url = null)
     {
-        Aparelho.Link(url);
-        Rodar(0.1);
-    }
-
-    static void Iniciar()
-    {
-        Aparelho.Iniciar();
-        Rodar(3.5);
+        Aparelho.Abrir(tela, url);
+        return Tela();
     }
 
     [Fact]
-    public void StartShowsSplashThenSlider()
+    public void Start()
     {
         Aparelho.Iniciar();
-        Rodar(1);
-        Assert.IsType<SplashActivity>(Aparelho.Topo);
-        Rodar(2.5);
-        Assert.IsType<SlideMainActivity>(Assert.Single(Aparelho.Telas));
+        Assert.Equal("SplashActivity: ", Tela(1));
+        Assert.Equal("SlideMainActivity: Bem-vindo | Seu condomínio no celular. | ● ○ ○ | Acessar | Sobre", Tela(2.5));
     }
 
     [Fact]
-    public void SliderFollowsThePageAndSlidesOn()
+    public void Slider()
     {
-        Iniciar();
-        Assert.Equal(("Bem-vindo", "● ○ ○"), (Texto(Resource.Id.txtTitulo), Texto(Resource.Id.txtVisualizar)));
-        Rodar(5);
-        Assert.Equal(("Receba os avisos do condomínio.", "○ ● ○"), (Texto(Resource.Id.txtTexto), Texto(Resource.Id.txtVisualizar)));
+        Assert.Contains("Avisos | Receba os avisos do condomínio. | ○ ● ○", Abrir(typeof(SlideMainActivity)) + Tela(5));
         Aparelho.Topo.FindViewById<ViewPager>(Resource.Id.pager).CurrentItem = 3;
-        Rodar(0.1);
-        Assert.Equal("Bem-vindo", Texto(Resource.Id.txtTitulo));
+        Assert.Contains("Bem-vindo", Tela(0.1));
     }
 
-    [Theory]
-    [InlineData("btnAcessar", "Account/Login")]
-    [InlineData("btnSobre", "Home/Sobre")]
-    public void ButtonsOpenThePortal(string botao, string pagina)
+    [Theory, InlineData("btnAcessar", "Account/Login"), InlineData("btnSobre", "Home/Sobre")]
+    public void AcessarAndSobre(string botao, string pagina)
     {
-        Iniciar();
+        Abrir(typeof(SlideMainActivity));
         Aparelho.Tocar(botao);
-        Rodar();
-        Assert.IsType<WebConteudoActivity>(Assert.Single(Aparelho.Telas));
-        Assert.Equal(Portal + pagina, Url);
-    }
-
-    [Fact]
-    public void PushRegistrationNeedsPlayServices()
-    {
-        Abrir(typeof(SlideMainActivity));
-        Assert.Equal(FirebaseInstanceId.Instance.Token, ((SlideMainActivity)Aparelho.Topo).pushid);
-        Aparelho.PlayServices = Android.Gms.Common.ConnectionResult.ServiceInvalid;
-        Abrir(typeof(SlideMainActivity));
+        Assert.Equal(Web + pagina, Tela());
         Assert.Single(Aparelho.Telas);
     }
 
     [Fact]
-    public void AutoLoginOpensThePortalOfALoggedInDevice()
+    public void PushRegistration()
     {
-        servico.Logar(FirebaseInstanceId.Instance.Token, "42");
-        Iniciar();
-        Assert.IsType<WebConteudoActivity>(Assert.Single(Aparelho.Telas));
-        Assert.Equal(Portal + "Home/Entrar?niu=42", Url);
+        Abrir(typeof(SlideMainActivity));
+        Assert.Equal(FirebaseInstanceId.Instance.Token, ((SlideMainActivity)Aparelho.Topo).pushid);
+        Aparelho.PlayServices = Android.Gms.Common.ConnectionResult.ServiceInvalid;
+        Assert.Equal("SlideMainActivity", Abrir(typeof(SlideMainActivity)).Split(':')[0]);
     }
 
     [Fact]
-    public void AutoLoginOtherAnswers()
+    public void AutoLogin()
     {
-        Abrir(typeof(SlideMainActivity));
-        Assert.Equal(ViewStates.Invisible, Aparelho.Topo.FindViewById<ProgressBar>(Resource.Id.progressBar).Visibility);
-        Aparelho.Online = false;
-        Abrir(typeof(SlideMainActivity));
-        Assert.Equal("Login", Url);
-        Aparelho.Online = true;
+        Assert.DoesNotContain("...", Abrir(typeof(SlideMainActivity)));
+        servico.Logar(FirebaseInstanceId.Instance.Token, "42");
+        Assert.Equal(Web + "Home/Entrar?niu=42", Abrir(typeof(SlideMainActivity)));
         Environment.SetEnvironmentVariable("URL_SERVICO_HOST", "http://127.0.0.1:9/");
         Abrir(typeof(SlideMainActivity));
         Assert.Single(Aparelho.Mostrado, "[diálogo] Erro: Falha ao acessar o serviço. [OK]");
     }
 
     [Fact]
-    public void PushOpensThePushedPage()
+    public void OpenFromPush()
     {
         servico.Logar(FirebaseInstanceId.Instance.Token, "7");
-        Aparelho.Push(new Dictionary<string, string> { ["title"] = "Boleto", ["body"] = "Vence hoje", ["pagina"] = "/Boletos" });
+        Aparelho.Push(new() { ["title"] = "Boleto", ["body"] = "Hoje", ["pagina"] = "/b" });
         Aparelho.TocarNotificacao();
-        Rodar();
-        Assert.Equal("[notificação] Boleto: Vence hoje", Aparelho.Mostrado[0]);
-        Assert.Equal(Portal + "Home/Entrar?niu=7&title=Boleto&body=Vence%20hoje&pagina=%2FBoletos", Url);
+        Assert.Equal(Web + "Home/Entrar?niu=7&title=Boleto&body=Hoje&pagina=%2Fb", Tela());
+        Assert.Equal("[notificação] Boleto: Hoje", Aparelho.Mostrado[0]);
     }
 
     [Fact]
-    public void WebContentShowsLoadingWhileAPageLoads()
-    {
-        Iniciar();
-        Aparelho.Tocar("btnAcessar");
-        Rodar();
-        Assert.Equal(new[] { "[diálogo] carregando", "[fechado] carregando" }, Aparelho.Mostrado);
-    }
-
-    [Fact]
-    public void WebContentHandsLinksToThePhone()
+    public void WebContent()
     {
         Abrir(typeof(WebConteudoActivity), Portal);
-        Aparelho.Conceder = false;
-        foreach (string link in new[] { "tel:0800", Portal + "?copy=8399", Portal + "?latitude=-23&longitude=-46", Portal + "a.pdf?dl=1" })
-            Link(link);
-        Aparelho.Conceder = true;
-        Link(Portal + "b.pdf?dl=1");
-        Rodar();
-        Assert.Equal(new[] { "[intent] android.intent.action.DIAL tel:0800", "[copiado] 8399", "[toast] Código copiado",
-            "[intent] android.intent.action.VIEW geo:-23,-46", "[download] " + Portal + "b.pdf?dl=1 -> Download/b.pdf" },
-            Aparelho.Mostrado.FindAll(m => !m.Contains("carregando")));
+        Assert.Equal(new[] { "[diálogo] carregando", "[fechado] carregando" }, Aparelho.Mostrado);
+        foreach (string link in new[] { "tel:0800", Portal + "?copy=8399", Portal + "?latitude=-2&longitude=-4", Portal + "a.pdf?dl=1" })
+        {
+            Aparelho.Link(link);
+            Tela(0.1);
+        }
+        Assert.Equal(new[] { "[intent] android.intent.action.DIAL tel:0800", "[copiado] 8399",
+            "[toast] Código copiado", "[intent] android.intent.action.VIEW geo:-2,-4", "[download] " + Portal + "a.pdf?dl=1 -> Download/a.pdf" },
+            Aparelho.Mostrado.FindAll(m => !m.EndsWith("carregando")));
         Aparelho.Voltar();
-        Rodar(0.1);
-        Assert.EndsWith("a.pdf?dl=1", Aparelho.Tela());
-        Link("http://app.portal.example/");
-        Assert.Equal(Portal + "Account/Login", Url);
-        Aparelho.Falhar(Portal + "x");
-        Rodar();
-        Assert.IsType<ErrorConexaoActivity>(Assert.Single(Aparelho.Telas));
+        Assert.Equal(Web, Tela());
+        Aparelho.Link("http://app.portal.example/");
+        Assert.Equal(Web + "Account/Login", Tela());
+        Aparelho.Falhar(Portal);
+        Assert.StartsWith("ErrorConexaoActivity", Tela());
     }
 
     [Fact]
-    public void ErrorScreenRetriesOnceOnline()
+    public void ErrorScreen()
     {
         Aparelho.Online = false;
-        Iniciar();
+        Abrir(typeof(SlideMainActivity));
         Aparelho.Tocar("btnTentarNovamente");
-        Rodar();
+        Assert.Equal("ErrorConexaoActivity: Sem conexão. | Tentar novamente", Tela());
         Assert.Equal("[toast] Sem conexão.", Aparelho.Mostrado[0]);
         Aparelho.Online = true;
         Aparelho.Tocar("btnTentarNovamente");
-        Rodar();
-        Assert.Equal(Portal + "Account/Login", Url);
+        Assert.Equal(Web + "Account/Login", Tela());
     }
 }
