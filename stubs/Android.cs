@@ -1,12 +1,15 @@
-// Stand-in for Android (Mono.Android, support libraries v4/v7, Firebase, Play Services): only the members
+// Stand-ins. Android (Mono.Android, support libraries v4/v7, Firebase, Play Services): only the members
 // Privetix calls, run by Aparelho, the phone: a main looper pumped in real time, the back stack of screens,
-// layouts inflated from Resources/, and the device state a test sets.
+// layouts inflated from Resources/, the device state a test sets. ServicoLogin: the sign-in service.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Android;
 using Android.App;
@@ -17,7 +20,6 @@ using Android.Graphics.Drawables;
 using Android.Net;
 using Android.OS;
 using Android.Support.V4.App;
-using Android.Support.V4.Content;
 using Android.Support.V4.View;
 using Android.Util;
 using Android.Views;
@@ -57,17 +59,17 @@ public static class Aparelho
 	public static Assembly App;
 	public static List<Activity> Telas;
 	public static List<string> Mostrado;
-	public static HashSet<string> Permissoes, Apps;
+	public static HashSet<string> Permissoes;
 	public static Intent Notificacao;
 	public static string Token;
-	public static bool Online, Conceder;
+	public static bool Online;
 	public static int PlayServices;
 	public static Activity Topo => Telas.LastOrDefault();
 
 	public static void Ligar(Assembly app)
 	{
 		SynchronizationContext.SetSynchronizationContext(Looper = new());
-		(App, Telas, Mostrado, Permissoes, Apps, Token, Online, Conceder, PlayServices) = (app, new(), new(), new(), new(), null, true, true, 0);
+		(App, Telas, Mostrado, Permissoes, Token, Online, PlayServices) = (app, new(), new(), new(), null, true, 0);
 	}
 
 	public static void Mostrar(string texto)
@@ -93,25 +95,35 @@ public static class Aparelho
 		}
 	}
 
-	public static void Iniciar() => Abrir(App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
-
-	// As "am start": a screen by its class, with the extra "URL" where given.
-	public static void Abrir(Type tela, string url = null)
+	// A command of the README's, then half a second.
+	public static void Executar(string linha)
 	{
-		var intent = new Intent(Application.Context, tela);
-		intent.PutExtra("URL", url);
-		Application.Context.StartActivity(intent);
+		string[] comando = linha.Split(' ');
+		var web = Topo?.Vistas.OfType<WebView>().FirstOrDefault();
+		switch (comando[0])
+		{
+			case "iniciar":
+			case "abrir":
+				var intent = new Intent(Application.Context, App.GetTypes().First(t => comando.Length > 1 ? t.Name == comando[1] : t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
+				intent.PutExtra("URL", comando.ElementAtOrDefault(2));
+				Application.Context.StartActivity(intent);
+				break;
+			case "tocar": Topo.FindViewById<View>(Valor("Id", comando[1])).PerformClick(); break;
+			case "link": web.Tocar(comando[1]); break;
+			case "falhar": web.Falhar(comando[1]); break;
+			case "voltar": Topo.OnKeyDown(Keycode.Back, null); break;
+			case "notificacao": Application.Context.StartActivity(Notificacao); break;
+			case "rede": Online = comando[1] == "on"; break;
+			case "playservices": PlayServices = int.Parse(comando[1]); break;
+			case "esperar": Looper.Rodar(double.Parse(comando[1])); break;
+			case "push": ((FirebaseMessagingService)Activator.CreateInstance(App.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService)))))
+				.OnMessageReceived(new RemoteMessage(comando.Skip(1).Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]))); break;
+		}
+		Looper.Rodar(0.5);
 	}
 
-	public static void Tocar(string id) => Topo.FindViewById<View>(Valor("Id", id)).PerformClick();
-	public static void Link(string url) => Topo.Vistas.OfType<WebView>().First().Tocar(url);
-	public static void Falhar(string url) => Topo.Vistas.OfType<WebView>().First().Falhar(url);
-	public static void Voltar() => Topo.OnKeyDown(Keycode.Back, null);
-	public static void TocarNotificacao() => Application.Context.StartActivity(Notificacao);
-	public static void Push(Dictionary<string, string> dados) => ((FirebaseMessagingService)Activator.CreateInstance(
-		App.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService))))).OnMessageReceived(new RemoteMessage(dados));
-	public static string Tela() => Topo?.GetType().Name + ": " + string.Join(" | ", Topo?.Vistas.Where(v => v.Visibility == 0)
-		.Select(v => (v as TextView)?.Text ?? (v as WebView)?.Url ?? (v is ProgressBar ? "..." : null)).Where(t => t != null) ?? new string[0]);
+	public static string Tela() => Topo == null ? "(fechado)" : string.Join(" > ", Telas.Select(t => t.GetType().Name)) + ": " + string.Join(" | ", Topo.Vistas
+		.Where(v => v.Visibility == 0).Select(v => (v as TextView)?.Text ?? (v as WebView)?.Url ?? (v is ProgressBar ? "..." : null)).Where(t => t != null));
 
 	static FieldInfo[] Campos(string tipo) => App.GetTypes().First(t => t.Name == tipo && t.DeclaringType?.Name == "Resource").GetFields();
 	internal static int Valor(string tipo, string nome) => (int)Campos(tipo).First(c => c.Name == nome).GetValue(null);
@@ -119,7 +131,6 @@ public static class Aparelho
 	static XElement Arquivo(string nome) => XElement.Load(Path.Combine(AppContext.BaseDirectory, "Resources", nome + ".xml"));
 	internal static string Texto(string nome) => Arquivo("values/strings").Elements().First(e => (string)e.Attribute("name") == nome).Value;
 
-	// A view for each element; a missing layout, view class, id or string fails as on a phone.
 	internal static List<View> Inflar(int layout, Context contexto)
 	{
 		XNamespace android = "http://schemas.android.com/apk/res/android";
@@ -150,8 +161,8 @@ namespace Android.Graphics.Drawables { public class Drawable { } }
 namespace Android.Util
 {
 public enum ComplexUnitType { Dip = 1 }
-public class DisplayMetrics { public float Density = 1; }
-public static class TypedValue { public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => value * metrics.Density; }
+public class DisplayMetrics { }
+public static class TypedValue { public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => value; }
 public static class Log { public static void Debug(string tag, string message) => Console.Error.WriteLine(tag + ": " + message); }
 }
 
@@ -190,7 +201,8 @@ namespace Android.Content.PM
 {
 public enum Permission { Denied = -1, Granted = 0 }
 public enum ScreenOrientation { Portrait = 1 }
-public class PackageManager { public Intent GetLaunchIntentForPackage(string package) => Aparelho.Apps.Contains(package) ? new("android.intent.action.MAIN " + package) : null; }
+// No other app is installed on this phone.
+public class PackageManager { public Intent GetLaunchIntentForPackage(string package) => null; }
 }
 
 namespace Android.Content.Res
@@ -402,7 +414,7 @@ public class WebView : View
 			LoadUrl(url);
 	}
 
-	// A page loads on the looper; a newer load, StopLoading or a closed screen ends it.
+	// A newer load, StopLoading or a closed screen ends a load.
 	void Carregar(string url, bool nova)
 	{
 		int esta = ++carga;
@@ -433,12 +445,11 @@ public abstract class FragmentStatePagerAdapter(FragmentManager manager) : Pager
 }
 public static class ActivityCompat
 {
-	// The user answers as Aparelho.Conceder says.
+	// The user grants what is asked.
 	public static void RequestPermissions(Activity activity, string[] permissions, int code) => activity.RunOnUiThread(() =>
 	{
-		if (Aparelho.Conceder)
-			Aparelho.Permissoes.UnionWith(permissions);
-		activity.OnRequestPermissionsResult(code, permissions, permissions.Select(p => ContextCompat.CheckSelfPermission(activity, p)).ToArray());
+		Aparelho.Permissoes.UnionWith(permissions);
+		activity.OnRequestPermissionsResult(code, permissions, permissions.Select(p => Permission.Granted).ToArray());
 	});
 }
 }
@@ -507,5 +518,39 @@ public class GoogleApiAvailability
 	public int IsGooglePlayServicesAvailable(Context context) => Aparelho.PlayServices;
 	public bool IsUserResolvableError(int code) => code >= 1 && code <= 3;
 	public string GetErrorString(int code) => "error " + code;
+}
+}
+
+namespace Stubs
+{
+public class ServicoLogin
+{
+	readonly Dictionary<string, string> nius = new();
+	readonly HttpListener listener = new();
+	public string Url { get; } = "http://127.0.0.1:" + Random.Shared.Next(20000, 60000) + "/";
+
+	public ServicoLogin()
+	{
+		listener.Prefixes.Add(Url);
+		listener.Start();
+		Task.Run(async () =>
+		{
+			while (true)
+				Responder(await listener.GetContextAsync());
+		});
+	}
+
+	public void Logar(string pushid, string niu) => nius[pushid] = niu;
+
+	void Responder(HttpListenerContext contexto)
+	{
+		var q = contexto.Request.QueryString;
+		if (contexto.Request.Url.AbsolutePath == "/AutoLogin" && nius.TryGetValue(q["pushid"] ?? "", out string niu))
+			contexto.Response.OutputStream.Write(Encoding.UTF8.GetBytes("http://app.portal.example/" + q["dominio"] + "/Home/Entrar?niu=" + niu
+				+ string.Concat(q.AllKeys.Except(new[] { "pushid", "appid", "dominio" }).Select(k => "&" + k + "=" + System.Uri.EscapeDataString(q[k])))));
+		else
+			contexto.Response.StatusCode = 404;
+		contexto.Response.Close();
+	}
 }
 }

@@ -32,16 +32,15 @@ namespace ClassLibraryAndroid
 
         public void ChamarPDF(string url)
         {
-            Uri uri = Uri.Parse(url);
-            DownloadManager.Request request = new DownloadManager.Request(uri);
+            var uri = Uri.Parse(url);
+            var request = new DownloadManager.Request(uri);
             request.SetDestinationInExternalPublicDir(Android.OS.Environment.DirectoryDownloads, uri.LastPathSegment);
             ((DownloadManager)activity.GetSystemService(Context.DownloadService)).Enqueue(request);
         }
 
         public void CopiarBoletoUrl(string url)
         {
-            ClipboardManager clipboard = (ClipboardManager)activity.GetSystemService(Context.ClipboardService);
-            clipboard.PrimaryClip = ClipData.NewPlainText("boleto", Uri.Parse(url).GetQueryParameter("copy"));
+            ((ClipboardManager)activity.GetSystemService(Context.ClipboardService)).PrimaryClip = ClipData.NewPlainText("boleto", Uri.Parse(url).GetQueryParameter("copy"));
             Toast.MakeText(activity, "Código copiado", ToastLength.Short).Show();
         }
 
@@ -53,7 +52,7 @@ namespace ClassLibraryAndroid
 
         public void ChamarMaps(string url)
         {
-            Uri uri = Uri.Parse(url);
+            var uri = Uri.Parse(url);
             activity.StartActivity(new Intent(Intent.ActionView, Uri.Parse("geo:" + uri.GetQueryParameter("latitude") + "," + uri.GetQueryParameter("longitude"))));
         }
     }

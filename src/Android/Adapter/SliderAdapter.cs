@@ -12,7 +12,6 @@ namespace Privetix.Adapter
             this.pages = pages;
         }
 
-        // The slider goes on past the last page.
         public override int Count => int.MaxValue;
 
         public override Fragment GetItem(int position)

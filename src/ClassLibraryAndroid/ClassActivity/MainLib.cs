@@ -29,9 +29,9 @@ namespace ClassLibraryAndroid.ClassActivity
                     foreach (string chave in pushData.KeySet())
                         url += "&" + Uri.EscapeDataString(chave) + "=" + Uri.EscapeDataString(pushData.GetString(chave));
 
-                using (HttpClient client = new HttpClient())
+                using (var client = new HttpClient())
                 {
-                    HttpResponseMessage response = await client.GetAsync(url);
+                    var response = await client.GetAsync(url);
                     if (response.StatusCode == HttpStatusCode.NotFound)
                         return ConstantesGlobal.SEM_NIU;
                     if (!response.IsSuccessStatusCode)
