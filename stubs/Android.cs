@@ -1,27 +1,18 @@
-// Stand-ins. Android (Mono.Android, support libraries v4/v7, Firebase, Play Services): only the members
-// Privetix calls, run by Aparelho, the phone: a main looper pumped in real time, the back stack of screens,
-// layouts inflated from Resources/, the device state a test sets. ServicoLogin: the sign-in service.
+// Stand-ins: Android (Mono.Android, support libraries, Firebase, Play Services), the members Privetix calls,
+// run by Aparelho, the phone; ServicoLogin, the sign-in service.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Xml.Linq;
 using Android;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Content.Res;
 using Android.Graphics.Drawables;
-using Android.Net;
 using Android.OS;
-using Android.Support.V4.App;
-using Android.Support.V4.View;
-using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
@@ -45,10 +36,7 @@ public class Looper : SynchronizationContext
 			(long quando, Action acao) proxima;
 			lock (fila)
 				fila.Remove(proxima = fila.OrderBy(x => x.quando).FirstOrDefault(x => x.quando <= Environment.TickCount64));
-			if (proxima.acao == null)
-				Thread.Sleep(5);
-			else
-				proxima.acao();
+			(proxima.acao ?? (() => Thread.Sleep(5)))();
 		}
 	}
 }
@@ -72,11 +60,7 @@ public static class Aparelho
 		(App, Telas, Mostrado, Permissoes, Token, Online, PlayServices) = (app, new(), new(), new(), null, true, 0);
 	}
 
-	public static void Mostrar(string texto)
-	{
-		Mostrado.Add(texto);
-		Console.WriteLine(texto);
-	}
+	public static void Mostrar(string texto) { Mostrado.Add(texto); Console.WriteLine(texto); }
 
 	internal static void Abrir(Intent intent)
 	{
@@ -95,7 +79,6 @@ public static class Aparelho
 		}
 	}
 
-	// A command of the README's, then half a second.
 	public static void Executar(string linha)
 	{
 		string[] comando = linha.Split(' ');
@@ -128,7 +111,7 @@ public static class Aparelho
 	static FieldInfo[] Campos(string tipo) => App.GetTypes().First(t => t.Name == tipo && t.DeclaringType?.Name == "Resource").GetFields();
 	internal static int Valor(string tipo, string nome) => (int)Campos(tipo).First(c => c.Name == nome).GetValue(null);
 	internal static string Nome(string tipo, int id) => Campos(tipo).First(c => (int)c.GetValue(null) == id).Name;
-	static XElement Arquivo(string nome) => XElement.Load(Path.Combine(AppContext.BaseDirectory, "Resources", nome + ".xml"));
+	static XElement Arquivo(string nome) => XElement.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", nome + ".xml"));
 	internal static string Texto(string nome) => Arquivo("values/strings").Elements().First(e => (string)e.Attribute("name") == nome).Value;
 
 	internal static List<View> Inflar(int layout, Context contexto)
@@ -147,10 +130,7 @@ public static class Aparelho
 	}
 }
 
-public static class Manifest
-{
-	public static class Permission { public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE"; }
-}
+public static class Manifest { public static class Permission { public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE"; } }
 }
 
 namespace Java.Lang { public class Object { } }
@@ -175,11 +155,7 @@ public class Bundle
 	public string GetString(string key) => valores[key];
 	public ICollection<string> KeySet() => valores.Keys;
 }
-public class Handler
-{
-	readonly Looper looper = Aparelho.Looper;
-	public void PostDelayed(Action action, long delay) => looper.Postar(action, delay);
-}
+public class Handler { readonly Looper looper = Aparelho.Looper; public void PostDelayed(Action action, long delay) => looper.Postar(action, delay); }
 public static class Build { public static class VERSION { public const string Sdk = "28"; } }
 public static class Environment { public const string DirectoryDownloads = "Download"; }
 }
@@ -201,17 +177,13 @@ namespace Android.Content.PM
 {
 public enum Permission { Denied = -1, Granted = 0 }
 public enum ScreenOrientation { Portrait = 1 }
-// No other app is installed on this phone.
+// No other app is installed.
 public class PackageManager { public Intent GetLaunchIntentForPackage(string package) => null; }
 }
 
 namespace Android.Content.Res
 {
-public class Resources
-{
-	public DisplayMetrics DisplayMetrics { get; } = new();
-	public class NotFoundException : Exception { }
-}
+public class Resources { public Util.DisplayMetrics DisplayMetrics { get; } = new(); public class NotFoundException : Exception { } }
 }
 
 namespace Android.Content
@@ -219,13 +191,13 @@ namespace Android.Content
 public class Context
 {
 	public const string ConnectivityService = "connectivity", DownloadService = "download", ClipboardService = "clipboard";
-	public Resources Resources { get; } = new();
+	public Res.Resources Resources { get; } = new();
 	public PackageManager PackageManager { get; } = new();
 	public void StartActivity(Intent intent) => Aparelho.Looper.Postar(() => Aparelho.Abrir(intent), 0);
 	public string GetString(int id) => Aparelho.Texto(Aparelho.Nome("String", id));
 	public Drawable GetDrawable(int id) => new();
 	public object GetSystemService(string name) =>
-		name == ConnectivityService ? new ConnectivityManager() : name == DownloadService ? new DownloadManager() : new ClipboardManager();
+		name == ConnectivityService ? new Net.ConnectivityManager() : name == DownloadService ? new DownloadManager() : new ClipboardManager();
 }
 public class Intent
 {
@@ -240,23 +212,14 @@ public class Intent
 	public Bundle GetBundleExtra(string name) => extras.GetValueOrDefault(name) as Bundle;
 	public override string ToString() => acao;
 }
-public class ClipData
-{
-	internal string Texto;
-	public static ClipData NewPlainText(string label, string text) => new() { Texto = text };
-}
+public class ClipData { internal string Texto; public static ClipData NewPlainText(string label, string text) => new() { Texto = text }; }
 public class ClipboardManager { public ClipData PrimaryClip { set => Aparelho.Mostrar("[copiado] " + value.Texto); } }
 public class DialogClickEventArgs : EventArgs { }
 }
 
 namespace Android.App
 {
-public class ActivityAttribute : Attribute
-{
-	public string Icon, Theme;
-	public bool MainLauncher, NoHistory;
-	public ScreenOrientation ScreenOrientation;
-}
+public class ActivityAttribute : Attribute { public string Icon, Theme; public bool MainLauncher, NoHistory; public ScreenOrientation ScreenOrientation; }
 public class ServiceAttribute : Attribute { }
 public class IntentFilterAttribute(string[] actions) : Attribute { }
 public static class Application { public static Context Context { get; } = new(); }
@@ -264,8 +227,8 @@ public class Service : Context { }
 public class Activity : Context
 {
 	internal List<View> Vistas = new();
-	public Intent Intent { get; internal set; }
-	public bool IsFinishing { get; private set; }
+	public Intent Intent;
+	public bool IsFinishing;
 	public Window Window { get; } = new();
 	protected internal virtual void OnCreate(Bundle state) { }
 	protected internal virtual void OnResume() { }
@@ -283,11 +246,7 @@ public class Dialog
 	public void Show() { if (!aberto) Aparelho.Mostrar("[diálogo] " + Texto); aberto = true; }
 	public void Dismiss() { if (aberto) Aparelho.Mostrar("[fechado] " + Texto); aberto = false; }
 }
-public class ProgressDialog : Dialog
-{
-	public ProgressDialog(Context context) { Texto = "carregando"; }
-	public void SetIndeterminateDrawable(Drawable drawable) { }
-}
+public class ProgressDialog : Dialog { public ProgressDialog(Context context) { Texto = "carregando"; } public void SetIndeterminateDrawable(Drawable drawable) { } }
 public class AlertDialog : Dialog
 {
 	public class Builder(Context context)
@@ -350,9 +309,9 @@ public class KeyEvent { }
 public class Window { public void AddFlags(WindowManagerFlags flags) { } }
 public class View
 {
-	public Context Context { get; internal set; }
-	public int Id { get; set; }
-	public ViewStates Visibility { get; set; }
+	public Context Context;
+	public int Id;
+	public ViewStates Visibility;
 	public event EventHandler Click, LayoutChange;
 	public void PerformClick() => Click(this, EventArgs.Empty);
 	internal void Desenhar() => LayoutChange?.Invoke(this, EventArgs.Empty);
@@ -366,7 +325,7 @@ namespace Android.Widget
 public class LinearLayout : ViewGroup { }
 public class ImageView : View { }
 public class ProgressBar : View { }
-public class TextView : View { public string Text { get; set; } }
+public class TextView : View { public string Text; }
 public class Button : TextView { }
 public enum ToastLength { Short }
 public class Toast
@@ -380,7 +339,7 @@ public class Toast
 namespace Android.Webkit
 {
 public enum ClientError { HostLookup = -2 }
-public class WebSettings { public bool JavaScriptEnabled { get; set; } }
+public class WebSettings { public bool JavaScriptEnabled; }
 public class WebViewClient
 {
 	public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
@@ -402,19 +361,10 @@ public class WebView : View
 	public void LoadUrl(string url) => Carregar(url, true);
 	internal void Falhar(string url) => cliente.OnReceivedError(this, ClientError.HostLookup, "net::ERR_FAILED", url);
 
-	public void GoBack()
-	{
-		historico.RemoveAt(historico.Count - 1);
-		Carregar(Url, false);
-	}
+	public void GoBack() { historico.RemoveAt(historico.Count - 1); Carregar(Url, false); }
+	internal void Tocar(string url) { if (!cliente.ShouldOverrideUrlLoading(this, url)) LoadUrl(url); }
 
-	internal void Tocar(string url)
-	{
-		if (!cliente.ShouldOverrideUrlLoading(this, url))
-			LoadUrl(url);
-	}
-
-	// A newer load, StopLoading or a closed screen ends a load.
+	// A newer load, StopLoading or a closed screen ends it.
 	void Carregar(string url, bool nova)
 	{
 		int esta = ++carga;
@@ -438,7 +388,7 @@ namespace Android.Support.V4.App
 {
 public class FragmentManager { }
 public class Fragment { public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle state) => null; }
-public abstract class FragmentStatePagerAdapter(FragmentManager manager) : PagerAdapter
+public abstract class FragmentStatePagerAdapter(FragmentManager manager) : View.PagerAdapter
 {
 	public abstract Fragment GetItem(int position);
 	public override void InstantiateItem(ViewGroup container, int position) => GetItem(position).OnCreateView(new(), container, null);
@@ -465,17 +415,12 @@ public static class ContextCompat
 
 namespace Android.Support.V4.View
 {
-public abstract class PagerAdapter
-{
-	public abstract int Count { get; }
-	public abstract void InstantiateItem(ViewGroup container, int position);
-}
+public abstract class PagerAdapter { public abstract int Count { get; } public abstract void InstantiateItem(ViewGroup container, int position); }
 public class ViewPager : ViewGroup
 {
 	PagerAdapter adapter;
 	int item;
-	public int PageMargin { get; set; }
-	public int OffscreenPageLimit { get; set; }
+	public int PageMargin, OffscreenPageLimit;
 	public int CurrentItem { get => item; set => SetCurrentItem(value, false); }
 	public PagerAdapter Adapter { get => adapter; set { adapter = value; SetCurrentItem(item, false); } }
 
@@ -490,16 +435,12 @@ public class ViewPager : ViewGroup
 }
 }
 
-namespace Android.Support.V7.App { public class AppCompatActivity : Activity { public FragmentManager SupportFragmentManager { get; } = new(); } }
+namespace Android.Support.V7.App { public class AppCompatActivity : Activity { public V4.App.FragmentManager SupportFragmentManager { get; } = new(); } }
 namespace Firebase { public class FirebaseApp { public static void InitializeApp(Context context) { } } }
 
 namespace Firebase.Iid
 {
-public class FirebaseInstanceId
-{
-	public static FirebaseInstanceId Instance { get; } = new();
-	public string Token => Aparelho.Token ??= Guid.NewGuid().ToString("N");
-}
+public class FirebaseInstanceId { public static FirebaseInstanceId Instance { get; } = new(); public string Token => Aparelho.Token ??= Guid.NewGuid().ToString("N"); }
 public class FirebaseInstanceIdService : Service { public virtual void OnTokenRefresh() { } }
 }
 
@@ -533,11 +474,7 @@ public class ServicoLogin
 	{
 		listener.Prefixes.Add(Url);
 		listener.Start();
-		Task.Run(async () =>
-		{
-			while (true)
-				Responder(await listener.GetContextAsync());
-		});
+		System.Threading.Tasks.Task.Run(() => { while (true) Responder(listener.GetContext()); });
 	}
 
 	public void Logar(string pushid, string niu) => nius[pushid] = niu;
@@ -545,8 +482,8 @@ public class ServicoLogin
 	void Responder(HttpListenerContext contexto)
 	{
 		var q = contexto.Request.QueryString;
-		if (contexto.Request.Url.AbsolutePath == "/AutoLogin" && nius.TryGetValue(q["pushid"] ?? "", out string niu))
-			contexto.Response.OutputStream.Write(Encoding.UTF8.GetBytes("http://app.portal.example/" + q["dominio"] + "/Home/Entrar?niu=" + niu
+		if (contexto.Request.Url.AbsolutePath == "/AutoLogin" && nius.TryGetValue(q["pushid"], out string niu))
+			contexto.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("http://app.portal.example/" + q["dominio"] + "/Home/Entrar?niu=" + niu
 				+ string.Concat(q.AllKeys.Except(new[] { "pushid", "appid", "dominio" }).Select(k => "&" + k + "=" + System.Uri.EscapeDataString(q[k])))));
 		else
 			contexto.Response.StatusCode = 404;

@@ -18,15 +18,14 @@ namespace Privetix.ClassActivity
             string url = Intent.GetStringExtra("URL");
             FindViewById<Button>(Resource.Id.btnTentarNovamente).Click += (e, t) =>
             {
-                Auxiliar aux = new Auxiliar(this);
                 if (!new AuxiliarLib(this).ValidarConexao())
                     Toast.MakeText(this, GetString(Resource.String.semconexao), ToastLength.Short).Show();
                 else
                 {
                     if (url == "Login")
-                        aux.ChamarLogin();
+                        new Auxiliar(this).ChamarLogin();
                     else
-                        aux.ChamarWebApp(url);
+                        new Auxiliar(this).ChamarWebApp(url);
                     this.Finish();
                 }
             };

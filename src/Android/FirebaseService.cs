@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -26,20 +25,18 @@ namespace Privetix
         public override void OnMessageReceived(RemoteMessage message)
         {
             Bundle pushData = new Bundle();
-            foreach (KeyValuePair<string, string> item in message.Data)
+            foreach (var item in message.Data)
                 pushData.PutString(item.Key, item.Value);
 
             Intent intent = new Intent(this, typeof(SlideMainActivity));
             intent.PutExtra("pushData", pushData);
-            PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
 
-            Notification notification = new Notification.Builder(this)
+            NotificationManager.FromContext(this).Notify(0, new Notification.Builder(this)
                 .SetSmallIcon(Resource.Drawable.Icon)
                 .SetContentTitle(message.Data["title"])
                 .SetContentText(message.Data["body"])
-                .SetContentIntent(pendingIntent)
-                .Build();
-            NotificationManager.FromContext(this).Notify(0, notification);
+                .SetContentIntent(PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot))
+                .Build());
         }
     }
 }

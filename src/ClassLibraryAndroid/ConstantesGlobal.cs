@@ -1,12 +1,10 @@
-using System;
-
 namespace ClassLibraryAndroid
 {
     public static class ConstantesGlobal
     {
         public const string URL_APP_HOST = "http://app.portal.example/";
-        // On the phone, an AndroidEnvironment setting.
-        public static string URL_SERVICO_HOST => Environment.GetEnvironmentVariable("URL_SERVICO_HOST") ?? "http://servico.portal.example/";
+        // An AndroidEnvironment setting on a phone.
+        public static string URL_SERVICO_HOST => System.Environment.GetEnvironmentVariable("URL_SERVICO_HOST") ?? "http://servico.portal.example/";
         public const string LOGIN = "/Account/Login";
         public const string SOBRE = "/Home/Sobre";
         public const string APPIDCONDOPRO = "condopro";
