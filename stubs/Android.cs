@@ -102,7 +102,7 @@ public static class Aparelho
 			case "push": ((FirebaseMessagingService)Activator.CreateInstance(App.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService)))))
 				.OnMessageReceived(new RemoteMessage(comando.Skip(1).Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]))); break;
 		}
-		Looper.Rodar(0.5);
+		Looper.Rodar(1);
 	}
 
 	public static string Tela() => Topo == null ? "(fechado)" : string.Join(" > ", Telas.Select(t => t.GetType().Name)) + ": " + string.Join(" | ", Topo.Vistas
