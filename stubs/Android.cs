@@ -1,5 +1,5 @@
-// Stand-ins: Android (Mono.Android, support libraries, Firebase, Play Services), the members Privetix calls,
-// run by Aparelho, the phone; ServicoLogin, the sign-in service.
+// Stand-ins: Android (Mono.Android, support libraries, Firebase, Play Services) run by Aparelho, the phone;
+// ServicoLogin, the sign-in service.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -268,7 +268,7 @@ public class DownloadManager
 	}
 	public void Enqueue(Request request) => Aparelho.Mostrar("[download] " + request.Texto);
 }
-public enum PendingIntentFlags { OneShot = 1073741824 }
+public enum PendingIntentFlags { UpdateCurrent = 134217728, OneShot = 1073741824 }
 public class PendingIntent
 {
 	internal Intent Intent;
@@ -483,7 +483,7 @@ public class ServicoLogin
 	{
 		var q = contexto.Request.QueryString;
 		if (contexto.Request.Url.AbsolutePath == "/AutoLogin" && nius.TryGetValue(q["pushid"], out string niu))
-			contexto.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("http://app.portal.example/" + q["dominio"] + "/Home/Entrar?niu=" + niu
+			contexto.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("https://app.portal.example/" + q["dominio"] + "/Home/Entrar?niu=" + niu
 				+ string.Concat(q.AllKeys.Except(new[] { "pushid", "appid", "dominio" }).Select(k => "&" + k + "=" + System.Uri.EscapeDataString(q[k])))));
 		else
 			contexto.Response.StatusCode = 404;

@@ -8,7 +8,7 @@ using Xunit;
 public class AppTests
 {
 	static readonly ServicoLogin servico = new();
-	const string Portal = "http://app.portal.example/privetix/", Web = "\nWebConteudoActivity: " + Portal, Slide = "abrir SlideMainActivity;",
+	const string Portal = "https://app.portal.example/privetix/", Web = "\nWebConteudoActivity: " + Portal, Slide = "abrir SlideMainActivity;",
 		Pagina = "abrir WebConteudoActivity " + Portal + ";", Offline = "rede off;" + Slide, Erro = "\nErrorConexaoActivity: Sem conexão. | Tentar novamente";
 
 	public AppTests()
@@ -33,7 +33,7 @@ public class AppTests
 		"DIAL tel:0800\n[diálogo] carregando\n[copiado] 8399\n[toast] Código copiado\n[intent] android.intent.action.VIEW geo:-2,-4")]
 	[InlineData(null, Pagina + "link " + Portal + "a.pdf?dl=1", "Download/a.pdf")]
 	[InlineData(null, Pagina + "link b;voltar", Web + "\n")]
-	[InlineData(null, Pagina + "link http://app.portal.example/", Web + "Account/Login\n")]
+	[InlineData(null, Pagina + "link https://app.portal.example/", Web + "Account/Login\n")]
 	[InlineData(null, Pagina + "falhar b", Erro)]
 	[InlineData(null, Offline + "tocar btnTentarNovamente", "[toast] Sem conexão." + Erro)]
 	[InlineData(null, Offline + "rede on;tocar btnTentarNovamente", Web + "Account/Login\n")]

@@ -1,4 +1,4 @@
-// Starts the app on the stand-ins, a command a line (README); an argument logs the phone in as that NIU.
+// The start (README): a command a line; an argument logs the phone in as that NIU.
 using System;
 using System.Threading.Tasks;
 using Android;

@@ -35,7 +35,7 @@ namespace Privetix
                 .SetSmallIcon(Resource.Drawable.Icon)
                 .SetContentTitle(message.Data["title"])
                 .SetContentText(message.Data["body"])
-                .SetContentIntent(PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot))
+                .SetContentIntent(PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent))
                 .Build());
         }
     }

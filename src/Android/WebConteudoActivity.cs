@@ -62,7 +62,7 @@ namespace Privetix.ClassActivity
                     auxLib = new AuxiliarLib(contextWebConteudoActivity);
                 }
 
-                if (url.Equals("http://app.portal.example/") || url.Equals("http://m.portal.example/"))
+                if (url.Equals("https://app.portal.example/") || url.Equals("https://m.portal.example/"))
                 {
                     view.StopLoading();
                     aux.ChamarLogin();
@@ -103,7 +103,7 @@ namespace Privetix.ClassActivity
                     auxLib = new AuxiliarLib(contextWebConteudoActivity);
                 }
 
-                if (url.Equals("http://app.portal.example/") || url.Equals("http://m.portal.example/"))
+                if (url.Equals("https://app.portal.example/") || url.Equals("https://m.portal.example/"))
                 {
                     view.StopLoading();
                     aux.ChamarLogin();
@@ -166,7 +166,7 @@ namespace Privetix.ClassActivity
 
                 if (url.Contains("chamarapp"))
                 {
-                    view.LoadUrl("http://app.portal.example/Home/Index");
+                    view.LoadUrl("https://app.portal.example/Home/Index");
                     auxLib.ChamarIcondominio();
                 }
 

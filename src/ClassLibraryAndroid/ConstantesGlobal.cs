@@ -2,9 +2,9 @@ namespace ClassLibraryAndroid
 {
     public static class ConstantesGlobal
     {
-        public const string URL_APP_HOST = "http://app.portal.example/";
+        public const string URL_APP_HOST = "https://app.portal.example/";
         // An AndroidEnvironment setting on a phone.
-        public static string URL_SERVICO_HOST => System.Environment.GetEnvironmentVariable("URL_SERVICO_HOST") ?? "http://servico.portal.example/";
+        public static string URL_SERVICO_HOST => System.Environment.GetEnvironmentVariable("URL_SERVICO_HOST") ?? "https://servico.portal.example/";
         public const string LOGIN = "/Account/Login";
         public const string SOBRE = "/Home/Sobre";
         public const string APPIDCONDOPRO = "condopro";
