@@ -36,10 +36,9 @@ namespace Privetix.ClassActivity
 
             public Drawable imagem(int id)
             {
-                var imgProgress = Convert.ToInt32(Android.OS.Build.VERSION.Sdk);
                 Drawable drawable;
 
-                if (imgProgress >= 21)
+                if (Convert.ToInt32(Android.OS.Build.VERSION.Sdk) >= 21)
                 {
                     drawable = contextWebConteudoActivity.GetDrawable(Resource.Drawable.logo);
                 }
@@ -232,9 +231,7 @@ namespace Privetix.ClassActivity
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
-            Auxiliar aux = new Auxiliar(this);
             AuxiliarLib auxLib = new AuxiliarLib(this);
-            Android.Content.PM.Permission permissionResult = ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage);
 
             switch (requestCode)
             {
