@@ -134,7 +134,7 @@ namespace Privetix.ClassActivity
             _pager.Adapter = adapter;
             _pager.OffscreenPageLimit = pages.Length;
 
-            _pager.LayoutChange += Viewpage_Click;
+            _pager.LayoutChange += Pager_LayoutChange;
 
             #region start autoslider
             Handler handler = new Handler();
@@ -258,7 +258,7 @@ namespace Privetix.ClassActivity
                 this.Finish();
             }
         }
-        void Viewpage_Click(object sender, EventArgs e)
+        void Pager_LayoutChange(object sender, EventArgs e)
         {           
             int i = 0;
             try
