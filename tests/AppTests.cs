@@ -37,7 +37,7 @@ public class AppTests
 	[InlineData(null, Pagina + "falhar b", Erro)]
 	[InlineData(null, Offline + "tocar btnTentarNovamente", "[toast] Sem conexão." + Erro)]
 	[InlineData(null, Offline + "rede on;tocar btnTentarNovamente", Web + "Account/Login\n")]
-	public void Jobs(string niu, string comandos, string esperado)
+	public void Roteiros(string niu, string comandos, string esperado)
 	{
 		if (niu == "fora")
 			Environment.SetEnvironmentVariable("URL_SERVICO_HOST", "http://127.0.0.1:9/");
